@@ -313,8 +313,8 @@ namespace KGnDetidBD
 
         /// <summary>
         /// The input is saved before the call so that later reconnects can log in again with it.
-        /// Communication failures and timeouts do not throw. They return 0 with the message in
-        /// p_txtError and p_data_out set to 0.
+        /// Communication failures and timeouts do not throw. They return 1, as a refused login, with
+        /// the message in p_txtError and p_data_out set to 0.
         /// </summary>
         public Int32 ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError)
         {
@@ -337,13 +337,13 @@ namespace KGnDetidBD
             {
                 p_data_out = 0;
                 p_txtError = ce.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException te)
             {
                 p_data_out = 0;
                 p_txtError = te.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {
@@ -391,7 +391,7 @@ namespace KGnDetidBD
         }
 
         /// <summary>
-        /// Each call builds a new channel and does not close the previous one. It also stores the
+        /// Each call aborts the previous channel and builds a new one. It also stores the
         /// arguments so InicializaServer can reconnect with them.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
@@ -399,6 +399,8 @@ namespace KGnDetidBD
             g_valueA = valueA;
             g_valueB = valueB;
 
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IKGnDetidWCF>(valueA, valueB).Channel;
         }
 

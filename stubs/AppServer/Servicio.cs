@@ -2,7 +2,6 @@
 // call receives or from what earlier calls left behind.
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
 using KGnDetidBD.ServiceReference;
@@ -27,8 +26,6 @@ namespace AppServer
         private static readonly ConcurrentDictionary<string, object[]> parametros = new ConcurrentDictionary<string, object[]>();
 
         private string empresa = "";
-        private readonly List<string> salidas = new List<string>();
-        private string comando;
 
         private static void Registrar(string operacion, params object[] valores)
         {
@@ -73,7 +70,6 @@ namespace AppServer
         public void ActualizarSalidas(string pStCodProg)
         {
             Registrar("ActualizarSalidas", pStCodProg);
-            salidas.Add(pStCodProg);
         }
 
         public void AsignaEmpresa(object[] pDataIN)
@@ -144,7 +140,6 @@ namespace AppServer
         public void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData)
         {
             Registrar("AS_Execute", ProviderName, CommandText);
-            comando = CommandText;
         }
     }
 }

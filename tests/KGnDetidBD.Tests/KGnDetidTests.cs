@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace KGnDetidBD.Tests
@@ -72,6 +73,16 @@ namespace KGnDetidBD.Tests
 
             Assert.Equal(1, Ingresar("otra", out salida, out error));
             Assert.Contains("Usuario o clave incorrectos", error);
+
+            Assert.True(Task.Run(() =>
+            {
+                for (int i = 0; i < 25; i++)
+                    kgn.Set_Appserver("localhost", puerto.ToString());
+                Ingresar();
+            }).Wait(30000));
+
+            host.Close();
+            Assert.Equal(1, Ingresar("clave", out salida, out error));
 
             kgn.Dispose();
             Assert.Throws<COMException>(() => kgn.BuscarFechaServidor());
