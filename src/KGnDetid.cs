@@ -34,8 +34,8 @@ namespace KGnDetidBD
         /// These are the last values given to Set_Appserver and are reused when the channel is
         /// rebuilt.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
         /// <summary>
         /// This rebuilds the channel and logs in again with the stored login data. A result of 1
@@ -44,7 +44,7 @@ namespace KGnDetidBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
 
             // If ProgramLogin was never called, g_data_in is null, so the re-login cannot send the
             // original credentials.
@@ -396,8 +396,8 @@ namespace KGnDetidBD
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = valueA;
+            g_port = valueB;
 
             if (com != null)
                 ((IClientChannel)com).Abort();

@@ -9,7 +9,7 @@ namespace KactusDiscovery
 {
     /// <summary>
     /// This builds the session channel to the application server at
-    /// net.tcp://{valueA}:{valueB}/{contract name}, where valueA is the host and valueB the port.
+    /// net.tcp://{host}:{port}/{contract name}.
     /// </summary>
     public class ServiceWrapper<T>
     {
@@ -18,10 +18,10 @@ namespace KactusDiscovery
         /// </summary>
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+                new EndpointAddress("net.tcp://" + host + ":" + port + "/" + typeof(T).Name));
 
             // Mono ignores ServiceKnownType on synchronous operations, so each operation's known
             // types are handed to its serializer here.
