@@ -321,11 +321,10 @@ namespace KGnDetidBD
             try
             {
                 g_data_in = p_data_in;
+                Object[] _data_out;
                 // p_data_in must be an object[], or the cast fails and the error is raised as a
                 // COMException.
-                Object[] _data_in = (Object[])(p_data_in);
-                Object[] _data_out;
-                Int32 _count = com.ProgramLogin( _data_in, out _data_out, out p_txtError);
+                Int32 _count = com.ProgramLogin((Object[])p_data_in, out _data_out, out p_txtError);
                 p_data_out = _data_out;
                 return _count;
             }
@@ -483,9 +482,8 @@ namespace KGnDetidBD
         {
             try
             {
-                Object[] _pDataIn = (Object[])pArrPrograma;
                 Object[] _pDataOUT;
-                com.BuscarPathProgramaArreglo(_pDataIn, pStParams, pStTipUsua, pStCodUsua, out _pDataOUT);
+                com.BuscarPathProgramaArreglo((Object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out _pDataOUT);
                 pDataOUT = _pDataOUT;
             }
             catch (FaultException fe)
@@ -510,10 +508,7 @@ namespace KGnDetidBD
         {
             try
             {
-                Object[] _pDataIN = (Object[])pDataIN;
-
-                Int32 _count = com.GenerarRMT(_pDataIN);
-                return _count;
+                return com.GenerarRMT((Object[])pDataIN);
             }
             catch (FaultException fe)
             {
@@ -537,8 +532,7 @@ namespace KGnDetidBD
         {
             try
             {
-                Object[] _pDataIN = (Object[])pDataIN;
-                com.AsignaEmpresa(_pDataIN);
+                com.AsignaEmpresa((Object[])pDataIN);
             }
             catch (FaultException fe)
             {
@@ -566,10 +560,9 @@ namespace KGnDetidBD
         {
             try
             {
-                Object[] _pDataIN = (Object[])pDataIN;
                 Object[] _pDataOUT;
 
-                Int32 _count = com.EjecutarSQL(_pDataIN, out _pDataOUT, out pStError);
+                Int32 _count = com.EjecutarSQL((Object[])pDataIN, out _pDataOUT, out pStError);
 
                 pDataOUT = _pDataOUT;
                 return _count;
@@ -581,10 +574,9 @@ namespace KGnDetidBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                Object[] _pDataIN = (Object[])pDataIN;
                 Object[] _pDataOUT;
 
-                Int32 _count = com.EjecutarSQL(_pDataIN, out _pDataOUT, out pStError);
+                Int32 _count = com.EjecutarSQL((Object[])pDataIN, out _pDataOUT, out pStError);
 
                 pDataOUT = _pDataOUT;
                 return _count;
@@ -592,10 +584,9 @@ namespace KGnDetidBD
             catch (TimeoutException)
             {
                 InicializaServer();
-                Object[] _pDataIN = (Object[])pDataIN;
                 Object[] _pDataOUT;
 
-                Int32 _count = com.EjecutarSQL(_pDataIN, out _pDataOUT, out pStError);
+                Int32 _count = com.EjecutarSQL((Object[])pDataIN, out _pDataOUT, out pStError);
 
                 pDataOUT = _pDataOUT;
                 return _count;
